@@ -1,0 +1,65 @@
+namespace Elmerex
+{
+    using System;
+    using System.IO;
+    using System.Linq;
+    using System.Net.Http;
+    using System.Threading.Tasks;
+    using Newtonsoft.Json;
+
+    class Program
+    {
+        private static void Main(string[] args)
+        {
+            // Blocking on Result keeps Main synchronous; a failed request yields null, which
+            // DeserializeObject does not accept.
+            string asd = CallZalraZo().Result;
+
+            dynamic result = JsonConvert.DeserializeObject(asd);
+
+            var plantObj = new Plant();
+
+            // The service response is expected to carry all plants as one text field named
+            // dataSet.
+            var plants = plantObj.Parse((string)result.dataSet);
+
+            // ToList forces the lazy parse to run before serialization.
+            var plantsList = plants.ToList();
+
+            var temp = new Response { plants = plantsList };
+
+            string request = JsonConvert.SerializeObject(temp);
+
+            // Overwrites any earlier output file in the current working folder.
+            File.WriteAllText(Environment.CurrentDirectory + "\\heneywelljson.txt", request);
+        }
+
+        private static async Task<string> CallZalraZo()
+        {
+            using (var client = new HttpClient())
+            {
+                client.BaseAddress = new Uri("http://plants-backend.example/api/powertrip/plants/YOUR_PLANT_KEY");
+
+                HttpResponseMessage response = await client.GetAsync("");
+
+                if (response.IsSuccessStatusCode)
+                {
+                    var elmerexString = await response.Content.ReadAsStringAsync();
+
+                    return elmerexString;
+                }
+                else
+                {
+                    // A non-success status gives null rather than an exception.
+                    return null;
+                }
+
+            }
+        }
+
+        public class DataObject
+        {
+            public string Name { get; set; }
+        }
+    }
+}

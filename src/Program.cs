@@ -11,9 +11,15 @@ namespace Elmerex
     {
         private static void Main(string[] args)
         {
-            // Blocking on Result keeps Main synchronous; a failed request yields null, which
-            // DeserializeObject does not accept.
+            // Blocking on Result keeps Main synchronous; a failed request yields null, so nothing
+            // is parsed or written and an earlier output file stays as it was.
             string asd = CallZalraZo().Result;
+
+            if (asd == null)
+            {
+                Console.WriteLine("The plants service answered with a failure; nothing was written.");
+                return;
+            }
 
             dynamic result = JsonConvert.DeserializeObject(asd);
 
@@ -31,14 +37,14 @@ namespace Elmerex
             string request = JsonConvert.SerializeObject(temp);
 
             // Overwrites any earlier output file in the current working folder.
-            File.WriteAllText(Environment.CurrentDirectory + "\\heneywelljson.txt", request);
+            File.WriteAllText(Path.Combine(Environment.CurrentDirectory, "heneywelljson.txt"), request);
         }
 
         private static async Task<string> CallZalraZo()
         {
             using (var client = new HttpClient())
             {
-                client.BaseAddress = new Uri("http://plants-backend.example/api/powertrip/plants/YOUR_PLANT_KEY");
+                client.BaseAddress = new Uri(Environment.GetEnvironmentVariable("PLANTS_URL") ?? "http://plants-backend.example/api/powertrip/plants/YOUR_PLANT_KEY");
 
                 HttpResponseMessage response = await client.GetAsync("");
 

@@ -11,8 +11,8 @@ namespace Elmerex
     {
         private static void Main(string[] args)
         {
-            // Blocking on Result keeps Main synchronous; a failed request yields null, so nothing
-            // is parsed or written and an earlier output file stays as it was.
+            // Blocking on Result keeps Main synchronous; a non-success status yields null, so
+            // nothing is parsed or written and an earlier output file stays as it was.
             string asd = CallZalraZo().Result;
 
             if (asd == null)

@@ -33,7 +33,7 @@ namespace Elmerex.Stubs
                 string key = path.StartsWith(Route) ? path.Substring(Route.Length) : string.Empty;
                 string file = Path.Combine(plantsFolder, key + ".txt");
 
-                if (context.Request.HttpMethod == "GET" && key.Length > 0 && !key.Contains('/') && File.Exists(file))
+                if (File.Exists(file))
                 {
                     string body = JsonConvert.SerializeObject(new { dataSet = File.ReadAllText(file) });
                     byte[] bytes = Encoding.UTF8.GetBytes(body);

@@ -10,7 +10,7 @@ namespace Elmerex
 
         public string Address { get; set; }
 
-        public List<Devilerd> Delivereds { get; set; }
+        public List<Delivered> Delivereds { get; set; }
 
         public List<Received> Recieveds { get; set; }
 
@@ -43,7 +43,7 @@ namespace Elmerex
 
                 int internalCollectionLength = plantStrings.Length;
 
-                plant.Delivereds = new List<Devilerd>();
+                plant.Delivereds = new List<Delivered>();
 
                 plant.Recieveds = new List<Received>();
 
@@ -67,9 +67,9 @@ namespace Elmerex
             }
         }
 
-        public Devilerd DeliveredFactory(string[] deliveredString)
+        public Delivered DeliveredFactory(string[] deliveredString)
         {
-            return new Devilerd(deliveredString[1].Trim(), deliveredString[3].Trim('>').Trim());
+            return new Delivered(deliveredString[1].Trim(), deliveredString[3].Trim('>').Trim());
         }
 
         public Received ReceivedFactory(string[] deliveredString)

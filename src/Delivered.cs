@@ -17,9 +17,9 @@ namespace Elmerex
         }
     }
 
-    internal class Devilerd : TimeValue
+    internal class Delivered : TimeValue
     {
-        public Devilerd(string time, string value)
+        public Delivered(string time, string value)
             : base(time, value)
         {
         }

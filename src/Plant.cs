@@ -72,9 +72,9 @@ namespace Elmerex
             return new Delivered(deliveredString[1].Trim(), deliveredString[3].Trim('>').Trim());
         }
 
-        public Received ReceivedFactory(string[] deliveredString)
+        public Received ReceivedFactory(string[] receivedString)
         {
-            return new Received(deliveredString[1].Trim(), deliveredString[3].Trim('>').Trim());
+            return new Received(receivedString[1].Trim(), receivedString[3].Trim('>').Trim());
         }
     }
 }

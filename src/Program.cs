@@ -13,15 +13,15 @@ namespace Elmerex
         {
             // Blocking on Result keeps Main synchronous; a non-success status yields null, so
             // nothing is parsed or written and an earlier output file stays as it was.
-            string asd = CallZalraZo().Result;
+            string responseText = CallZalraZo().Result;
 
-            if (asd == null)
+            if (responseText == null)
             {
                 Console.WriteLine("The plants service answered with a failure; nothing was written.");
                 return;
             }
 
-            dynamic result = JsonConvert.DeserializeObject(asd);
+            dynamic result = JsonConvert.DeserializeObject(responseText);
 
             var plantObj = new Plant();
 
@@ -32,12 +32,10 @@ namespace Elmerex
             // ToList forces the lazy parse to run before serialization.
             var plantsList = plants.ToList();
 
-            var temp = new Response { plants = plantsList };
-
-            string request = JsonConvert.SerializeObject(temp);
+            string output = JsonConvert.SerializeObject(new Response { plants = plantsList });
 
             // Overwrites any earlier output file in the current working folder.
-            File.WriteAllText(Path.Combine(Environment.CurrentDirectory, "heneywelljson.txt"), request);
+            File.WriteAllText(Path.Combine(Environment.CurrentDirectory, "heneywelljson.txt"), output);
         }
 
         private static async Task<string> CallZalraZo()
@@ -50,9 +48,7 @@ namespace Elmerex
 
                 if (response.IsSuccessStatusCode)
                 {
-                    var elmerexString = await response.Content.ReadAsStringAsync();
-
-                    return elmerexString;
+                    return await response.Content.ReadAsStringAsync();
                 }
                 else
                 {
